@@ -1,0 +1,156 @@
+using System;
+using System.Windows.Forms;
+using AttachManager;
+using EnvDTE80;
+
+namespace MelneVel.AttachToLazy.CustomActions
+{
+    /// <summary>
+    /// Process-wide singleton that holds one ProcessAttacher. The user settings for process name
+    /// and timeout are kept in Settings.
+    /// </summary>
+    public class ActionsHelper
+    {
+        private static ActionsHelper instance = null;
+        private static readonly object padlock = new object();
+
+        private readonly ProcessAttacher processAttacher;
+
+        #region Properties
+
+        /// <summary>
+        /// Each set saves the user settings at once, so the value lasts across sessions.
+        /// </summary>
+        public string ProcessName
+        {
+            get
+            {
+                return Properties.Settings.Default.ProcessName;
+            }
+            set
+            {
+                Properties.Settings.Default.ProcessName = value;
+                Properties.Settings.Default.Save();
+            }
+        }
+
+        public int WaitTimeout
+        {
+            get
+            {
+                return Properties.Settings.Default.WaitTimeout;
+            }
+            set
+            {
+                Properties.Settings.Default.WaitTimeout = value;
+                Properties.Settings.Default.Save();
+            }
+        }
+
+        #endregion
+
+        #region Private methods
+
+        /// <summary>
+        /// Copies the current settings into the attacher. This runs only before a waiting attach;
+        /// an immediate attach uses whatever values the attacher already holds.
+        /// </summary>
+        private void UpdateProcessAttacher()
+        {
+            processAttacher.WaitTimeout = WaitTimeout;
+            processAttacher.ProcessName = ProcessName;
+        }
+
+        /// <summary>
+        /// Runs the attach delegate on a thread-pool thread so the UI stays responsive while the
+        /// overlay counts down.
+        /// </summary>
+        private void AttachWithWaitingForm(Action attach)
+        {
+            UpdateProcessAttacher();
+            WaitToAttach waitForm = new WaitToAttach(WaitTimeout);
+            waitForm.Show();
+            // The callback runs off the UI thread, hence SafeClose. EndInvoke rethrows any
+            // exception from the attach, and then the overlay is not closed by this callback.
+            AsyncCallback callback = delegate(IAsyncResult ar)
+                {
+                    attach.EndInvoke(ar);
+                    waitForm.SafeClose();
+                };
+            attach.BeginInvoke(callback, null);
+
+        }
+        #endregion
+
+        #region Internal methods
+
+        /// <summary>
+        /// The attacher is created with the settings values as they are at first use.
+        /// </summary>
+        private ActionsHelper(DTE2 applicationObject)
+        {
+            processAttacher = new ProcessAttacher(applicationObject, ProcessName, WaitTimeout);
+        }
+        
+        /// <summary>
+        /// The application object is used only on the first call. Later calls return the same
+        /// instance and ignore the argument.
+        /// </summary>
+        public static ActionsHelper GetInstance(DTE2 applicationObject)
+        {
+            lock(padlock)
+            {
+                if(instance == null)
+                {
+                    instance = new ActionsHelper(applicationObject);
+                }
+                return instance;
+            }
+        }
+        #endregion
+
+        #region Actions
+
+        public void OptimisticManaged()
+        {
+            processAttacher.OptimisticAttachManaged();
+        }
+
+        public void PessimisticManaged()
+        {
+            AttachWithWaitingForm(processAttacher.PessimisticAttachManaged);
+        }
+
+        public void OptimisticNative()
+        {
+            processAttacher.OptimisticAttachNative();
+        }
+
+        public void PessimisticNative()
+        {
+            AttachWithWaitingForm(processAttacher.PessimisticAttachNative);
+        }
+
+        public void OptimisticNativeAndManaged()
+        {
+            processAttacher.OptimisticAttachManagedAndNative();
+        }
+
+        public void PessimisticNativeAndManaged()
+        {
+            AttachWithWaitingForm(processAttacher.PessimisticAttachManagedAndNative);
+        }
+
+        public void Options()
+        {
+            Options fOptions = new Options(ProcessName, WaitTimeout);
+            if (fOptions.ShowDialog() == DialogResult.OK)
+            {
+                ProcessName = fOptions.ProcessName;
+                WaitTimeout = fOptions.WaitTimeout;
+            }
+        }
+
+        #endregion
+    }
+}

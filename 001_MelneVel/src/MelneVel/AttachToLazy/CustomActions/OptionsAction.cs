@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+using DeclarativeAddinCreator;
+
+namespace MelneVel.AttachToLazy.CustomActions
+{
+    /// <summary>
+    /// Opens the options dialog, filled in with the current process name and timeout.
+    /// </summary>
+    [AddinButtonIconName("boldhs.bmp")]
+    [AddinButtonCaption("Options", "Options")]
+    internal class OptionsAction : AddinActionBase
+    {
+        public override void Execute()
+        {
+            ActionsHelper aHelper = ActionsHelper.GetInstance(ApplicationObject);
+            Options fOptions = new Options(aHelper.ProcessName, aHelper.WaitTimeout);
+            // Settings change only on OK. The setters save after each value.
+            if (fOptions.ShowDialog() == DialogResult.OK)
+            {
+                aHelper.ProcessName = fOptions.ProcessName;
+                aHelper.WaitTimeout = fOptions.WaitTimeout;
+            }
+        }
+
+        public override void OnDisconnect()
+        {
+        }
+    }
+}
