@@ -6,6 +6,7 @@ namespace DeclarativeAddinCreator
     public enum ButtonVisuals
     {
         StartsNewGroup = 0,
-        None = 1
+        None = 1,
+        IconAndCaption = 2
     }
 }

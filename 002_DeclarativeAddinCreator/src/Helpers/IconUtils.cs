@@ -77,6 +77,8 @@ namespace DeclarativeAddinCreator.Helpers
                 EnvDTE80.vsCommandControlType.vsCommandControlTypeButton);
             CommandBarButton newButton = (CommandBarButton)newCommand.AddControl(commandBar, location);
             newButton.BeginGroup = visuals == ButtonVisuals.StartsNewGroup;
+            if (visuals == ButtonVisuals.IconAndCaption)
+                newButton.Style = MsoButtonStyle.msoButtonIconAndCaption;
             SetControlPicture(newButton, iconFile);
 
             AddinRegistry.SetRelatedAction(addinActionType, newButton, newCommand, context.AddInInstance, context.ApplicationObject);

@@ -66,11 +66,7 @@ namespace DorraNia.AttachToLazy.CustomActions
         }
     }
 
-    /// <summary>
-    /// The second caption string is kept exactly as written, since changing it changes what the
-    /// button shows.
-    /// </summary>
-    [AddinButtonCaption("Wait And Attach Native", "AWait And ttach Native"), AddinButtonIconName("wait_nat.png")]
+    [AddinButtonCaption("Wait And Attach Native", "Wait And Attach Native"), AddinButtonIconName("wait_nat.png")]
     class WaitAndAttachNativeAction : AddinActionBase
     {
         public override void Execute()

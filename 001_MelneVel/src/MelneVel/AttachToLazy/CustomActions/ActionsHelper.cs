@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
-using AttachManager;
+using DorraNia;
+using DorraNia.AttachToLazy;
 using EnvDTE80;
 
 namespace MelneVel.AttachToLazy.CustomActions
@@ -52,22 +53,11 @@ namespace MelneVel.AttachToLazy.CustomActions
         #region Private methods
 
         /// <summary>
-        /// Copies the current settings into the attacher. This runs only before a waiting attach;
-        /// an immediate attach uses whatever values the attacher already holds.
+        /// Runs the attach delegate on a thread-pool thread, with the current process name and
+        /// timeout, so the UI stays responsive while the overlay counts down.
         /// </summary>
-        private void UpdateProcessAttacher()
+        private void AttachWithWaitingForm(Action<string, int> attach)
         {
-            processAttacher.WaitTimeout = WaitTimeout;
-            processAttacher.ProcessName = ProcessName;
-        }
-
-        /// <summary>
-        /// Runs the attach delegate on a thread-pool thread so the UI stays responsive while the
-        /// overlay counts down.
-        /// </summary>
-        private void AttachWithWaitingForm(Action attach)
-        {
-            UpdateProcessAttacher();
             WaitToAttach waitForm = new WaitToAttach(WaitTimeout);
             waitForm.Show();
             // The callback runs off the UI thread, hence SafeClose. EndInvoke rethrows any
@@ -77,19 +67,16 @@ namespace MelneVel.AttachToLazy.CustomActions
                     attach.EndInvoke(ar);
                     waitForm.SafeClose();
                 };
-            attach.BeginInvoke(callback, null);
+            attach.BeginInvoke(ProcessName, WaitTimeout, callback, null);
 
         }
         #endregion
 
         #region Internal methods
 
-        /// <summary>
-        /// The attacher is created with the settings values as they are at first use.
-        /// </summary>
         private ActionsHelper(DTE2 applicationObject)
         {
-            processAttacher = new ProcessAttacher(applicationObject, ProcessName, WaitTimeout);
+            processAttacher = new ProcessAttacher(applicationObject);
         }
         
         /// <summary>
@@ -113,7 +100,7 @@ namespace MelneVel.AttachToLazy.CustomActions
 
         public void OptimisticManaged()
         {
-            processAttacher.OptimisticAttachManaged();
+            processAttacher.OptimisticAttachManaged(ProcessName);
         }
 
         public void PessimisticManaged()
@@ -123,7 +110,7 @@ namespace MelneVel.AttachToLazy.CustomActions
 
         public void OptimisticNative()
         {
-            processAttacher.OptimisticAttachNative();
+            processAttacher.OptimisticAttachNative(ProcessName);
         }
 
         public void PessimisticNative()
@@ -133,7 +120,7 @@ namespace MelneVel.AttachToLazy.CustomActions
 
         public void OptimisticNativeAndManaged()
         {
-            processAttacher.OptimisticAttachManagedAndNative();
+            processAttacher.OptimisticAttachManagedAndNative(ProcessName);
         }
 
         public void PessimisticNativeAndManaged()

@@ -1,4 +1,4 @@
-using AttachManager;
+using DorraNia;
 using DeclarativeAddinCreator;
 
 namespace MelneVel.AttachToLazy.CustomActions

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using DeclarativeAddinCreator;
+using DorraNia.AttachToLazy;
 
 namespace MelneVel.AttachToLazy.CustomActions
 {
