@@ -40,6 +40,7 @@ namespace AttachToLazy.Tests
             {
                 process.Kill();
                 process.WaitForExit();
+                File.Delete(process.StartInfo.FileName);
             }
             restore.ForEach(undo => undo());
             Console.SetOut(originalOutput);
