@@ -59,10 +59,9 @@ namespace DorraNia
             {
                 if (x.Message.Contains("Invalid index."))
                     return AttachResult.NotRunning;
+                throw;
             }
           
-            // Reached when the lookup failed with any message other than "Invalid index.", in
-            // which case ProcessToAttach is still null here.
             ProcessToAttach.Attach2(Engine);
 
             return AttachResult.Attached;

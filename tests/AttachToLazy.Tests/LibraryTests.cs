@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using DeclarativeAddinCreator;
 using DeclarativeAddinCreator.Helpers;
 using EnvDTE80;
@@ -64,6 +65,25 @@ namespace AttachToLazy.Tests
         }
 
         [Fact]
+        public void UnderMenuReachesAMenuInsideAMenu()
+        {
+            Dte host = new Dte();
+            DTE2 ide = (DTE2)host.Proxy;
+            Bar tools = host.Bars.Single(bar => bar.Name == "MenuBar").All.Single().PopupBar;
+            tools.Insert(new BarControl("Options", new Bar("Options")), 1);
+            AddinCreatorContext context = new AddinCreatorContext(ide, (EnvDTE.AddIn)new VisualStudio.AddIn("Nested.Connect").Proxy, (Commands2)ide.Commands, (CommandBars)ide.CommandBars);
+            ButtonLocationConfigurator configurator = new ButtonLocationConfigurator()
+                .UnderCommandBar("MenuBar")
+                .UnderMenu("Tools")
+                .UnderMenu("Options")
+                .PlaceButton<ProbeAction>();
+
+            AddinReflector.LoadButtonsByConfiguration(configurator, context);
+
+            Assert.Equal("Probe", tools.All.Single().PopupBar.All.Single().Caption);
+        }
+
+        [Fact]
         public void PrepareImagePadsToSixteenAndTurnsTheGuessedBackgroundTransparent()
         {
             Color red = Color.FromArgb(200, 0, 0);
@@ -83,6 +103,20 @@ namespace AttachToLazy.Tests
             Assert.Equal(red.ToArgb(), prepared.GetPixel(0, 0).ToArgb());
             Assert.Equal(green.ToArgb(), prepared.GetPixel(7, 7).ToArgb());
             Assert.Equal(transparent.ToArgb(), prepared.GetPixel(7, 0).ToArgb());
+            Assert.Equal(transparent.ToArgb(), prepared.GetPixel(15, 15).ToArgb());
+
+            // A background whose corners are see-through is guessed and made transparent as well.
+            Bitmap seeThrough = new Bitmap(8, 8);
+            using (Graphics graphics = Graphics.FromImage(seeThrough))
+            {
+                graphics.Clear(Color.FromArgb(0, blue));
+                graphics.FillRectangle(new SolidBrush(red), 2, 2, 4, 4);
+            }
+
+            prepared = IconProbe.Prepare(seeThrough, transparent);
+
+            Assert.Equal(red.ToArgb(), prepared.GetPixel(3, 3).ToArgb());
+            Assert.Equal(transparent.ToArgb(), prepared.GetPixel(0, 0).ToArgb());
             Assert.Equal(transparent.ToArgb(), prepared.GetPixel(15, 15).ToArgb());
         }
     }

@@ -41,7 +41,9 @@ namespace DeclarativeAddinCreator.Helpers
 
             if (item is MenuConfigItem)
             {
-                CommandBar bar = creatorContext.Tag as Microsoft.VisualStudio.CommandBars.CommandBar;
+                // Inside another menu the Tag is that menu's popup, whose own bar holds this one.
+                CommandBarPopup parentMenu = creatorContext.Tag as CommandBarPopup;
+                CommandBar bar = parentMenu == null ? creatorContext.Tag as Microsoft.VisualStudio.CommandBars.CommandBar : parentMenu.CommandBar;
                 // Throws if the bar has no control with this name; menus are never created here,
                 // only looked up.
                 creatorContext.Tag = bar.Controls[item.Name];

@@ -119,7 +119,7 @@ namespace DeclarativeAddinCreator.Helpers
             Bitmap srcBitmap = new Bitmap(image);
             Bitmap orig = new Bitmap(16, 16, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-            Color origTransparentColor = GuessTransparentColor(srcBitmap);
+            Color origTransparentColor = Color.FromArgb(255, GuessTransparentColor(srcBitmap));
 
             for (int x = 0; x < 16; x++)
             {
@@ -130,10 +130,10 @@ namespace DeclarativeAddinCreator.Helpers
                     if ((x < srcBitmap.Width) && (y < srcBitmap.Height))
                         pixel = srcBitmap.GetPixel(x, y);
 
-                    // Alpha is forced to 255 so the comparison with the opaque background color
-                    // works.
+                    // Alpha is forced to 255, as on the guessed background, so the comparison
+                    // works for a translucent background too.
                     pixel = Color.FromArgb(255, pixel);
-                    if (pixel != origTransparentColor)
+                    if ((pixel != origTransparentColor) && (pixel != transparentColor))
                         orig.SetPixel(x, y, pixel);
                     else
                         if ((transparentColor != origTransparentColor) && (pixel == transparentColor))
@@ -146,6 +146,7 @@ namespace DeclarativeAddinCreator.Helpers
                 }
             }
 
+            srcBitmap.Dispose();
             return orig;
         }
 
@@ -180,10 +181,10 @@ namespace DeclarativeAddinCreator.Helpers
         {
             SHFILEINFO shinfo = new SHFILEINFO();
 
-            // The flags ask for the small icon handle by file attributes, so an .exe yields its
+            // The flags ask for the small icon handle of the file itself, so an .exe yields its
             // shown icon.
             SHGetFileInfo(path, 0x00000080, ref shinfo,
-                Marshal.SizeOf(shinfo), (0x00000001 | 0x00000010 | 0x00000100));
+                Marshal.SizeOf(shinfo), (0x00000001 | 0x00000100));
 
 
             return Icon.FromHandle(shinfo.hIcon);
@@ -198,11 +199,13 @@ namespace DeclarativeAddinCreator.Helpers
             Image icon = GetImageFromAnyFormat(fileName);
 
             Bitmap ic16 = PrepareImage(icon, VS_MENUCOLOR);
+            icon.Dispose();
 
 
             // The prepared bitmap is turned into an OLE picture, the only picture type the command
             // bar accepts.
             button.Picture = CreatePictureDisp(ic16);
+            ic16.Dispose();
 
         }
 

@@ -109,6 +109,7 @@ namespace DorraNia.AttachToLazy.CustomActions
                 helper.ProcessName = options.ProcessName;
                 helper.WaitTimeout = options.WaitTimeout;                                
             }
+            options.Dispose();
         }
 
         public override void OnDisconnect()
@@ -173,19 +174,19 @@ namespace DorraNia.AttachToLazy.CustomActions
                     {
                         try
                         {
-                            // EndInvoke rethrows any exception from the attach; the form is then
-                            // left to close by its own countdown.
+                            // EndInvoke rethrows any exception from the attach; it is shown to
+                            // the user here, on the thread-pool thread, instead of ending the host.
                             attach.EndInvoke(result);
-                            waitForm.SafeClose();
                         }
-                        catch (System.Exception)
+                        catch (System.Exception exception)
                         {
-                            throw;
+                            MessageBox.Show(exception.Message);
                         }
                         finally
                         {
-                            // Cleared even when the attach fails, so a later wait-and-attach is
-                            // not blocked for good.
+                            // Closed and cleared even when the attach fails, so a later
+                            // wait-and-attach is not blocked for good.
+                            waitForm.SafeClose();
                             isWaiting = false;
                         }
                     };
@@ -260,6 +261,7 @@ namespace DorraNia.AttachToLazy.CustomActions
                 ProcessName = optionsForm.ProcessName;
                 WaitTimeout = optionsForm.WaitTimeout;                
             }
+            optionsForm.Dispose();
         }        
     }
 }

@@ -61,10 +61,17 @@ namespace MelneVel.AttachToLazy.CustomActions
             WaitToAttach waitForm = new WaitToAttach(WaitTimeout);
             waitForm.Show();
             // The callback runs off the UI thread, hence SafeClose. EndInvoke rethrows any
-            // exception from the attach, and then the overlay is not closed by this callback.
+            // exception from the attach; it is shown to the user and the overlay still closes.
             AsyncCallback callback = delegate(IAsyncResult ar)
                 {
-                    attach.EndInvoke(ar);
+                    try
+                    {
+                        attach.EndInvoke(ar);
+                    }
+                    catch (Exception x)
+                    {
+                        MessageBox.Show(x.Message);
+                    }
                     waitForm.SafeClose();
                 };
             attach.BeginInvoke(ProcessName, WaitTimeout, callback, null);
@@ -136,6 +143,7 @@ namespace MelneVel.AttachToLazy.CustomActions
                 ProcessName = fOptions.ProcessName;
                 WaitTimeout = fOptions.WaitTimeout;
             }
+            fOptions.Dispose();
         }
 
         #endregion

@@ -21,6 +21,7 @@ namespace MelneVel.AttachToLazy.CustomActions
                 aHelper.ProcessName = fOptions.ProcessName;
                 aHelper.WaitTimeout = fOptions.WaitTimeout;
             }
+            fOptions.Dispose();
         }
 
         public override void OnDisconnect()
