@@ -89,7 +89,7 @@ namespace DeclarativeAddinCreator.Helpers
                 // index throws and is ignored.
                 commandBar.Controls[location+1].BeginGroup = true;
             }
-            catch (Exception e) { }
+            catch (Exception) { }
         }
 
         /// <summary>
@@ -138,9 +138,9 @@ namespace DeclarativeAddinCreator.Helpers
                     else
                         if ((transparentColor != origTransparentColor) && (pixel == transparentColor))
                             if (pixel.R > 0)
-                                orig.SetPixel(x, y, Color.FromArgb(pixel.R - 1, (int)pixel.G, (int)pixel.B));
+                                orig.SetPixel(x, y, Color.FromArgb(pixel.R - 1, pixel.G, pixel.B));
                             else
-                                orig.SetPixel(x, y, Color.FromArgb(pixel.R + 1, (int)pixel.G, (int)pixel.B));
+                                orig.SetPixel(x, y, Color.FromArgb(pixel.R + 1, pixel.G, pixel.B));
                         else
                             orig.SetPixel(x, y, transparentColor);
                 }
