@@ -208,10 +208,10 @@ namespace DeclarativeAddinCreator
         /// <summary>
         /// The name is combined as given, so it must carry its extension to match a file on disk.
         /// </summary>
-        protected void SetButtonIcon(string iconFileNameWithoutPathOrExtension)
+        protected void SetButtonIcon(string iconFileNameWithoutPath)
         {
             string iconsDir = Helpers.AddinRegistry.GetIconsDirectory();
-            string path = System.IO.Path.Combine(iconsDir, iconFileNameWithoutPathOrExtension);
+            string path = System.IO.Path.Combine(iconsDir, iconFileNameWithoutPath);
             Helpers.IconUtils.SetControlPicture(this.RelatedButton, path);
         }
         #endregion

@@ -38,7 +38,7 @@ namespace DorraNia
 
         AttachResult Attach(AttachType attachType, string processName)
         {
-            var attachTransport = attachTypesMap[attachType];
+            var engineName = attachTypesMap[attachType];
 
             // The already-debugged check comes before any lookup, so a process that is attached
             // already reports BeingDebugged instead of being attached a second time.
@@ -49,13 +49,13 @@ namespace DorraNia
             // The engine is chosen on the "Default" transport, and it is looked up by the display
             // name taken from attachTypesMap.
             EnvDTE80.Transport Transport = DteDebugger.Transports.Item("Default");
-            EnvDTE80.Engine Engine = Transport.Engines.Item(attachTransport);
+            EnvDTE80.Engine Engine = Transport.Engines.Item(engineName);
             EnvDTE80.Process2 ProcessToAttach = null;
             try
             {
                 ProcessToAttach = DteDebugger.GetProcesses(Transport, "").Item(processName) as EnvDTE80.Process2;
             }
-            catch (Exception x) // this exception because there's no "Happens" way to check if a proc is running
+            catch (Exception x) // this exception because there's no direct way to check if a proc is running
             {
                 if (x.Message.Contains("Invalid index."))
                     return AttachResult.NotRunning;
